@@ -1,0 +1,10 @@
+/// <summary>
+/// Nothing is the value for an object without any of the other roles.
+/// </summary>
+public enum role
+{
+    Cthulu,
+    Radio,
+    Scientist,
+    Nothing
+}
