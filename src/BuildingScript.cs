@@ -45,12 +45,9 @@ public class BuildingScript : MonoBehaviour
     /// </summary>
     public void setRole(role _role)
     {
-        // Nothing here deactivates a model shown by an earlier call, so calling this twice on one
-        // object can leave two models active.
-        if (p_myModel1 == null)
-        {
-            getModel();
-        }
+        // Hides all four models before one is shown, because the object may be a reused pooled
+        // building.
+        getModel();
         p_myRole = _role;
         switch (_role)
         {

@@ -38,6 +38,7 @@ public class HumanManager : MonoBehaviour
         p_myCanvas = GameObject.FindGameObjectWithTag("Canvas");
         p_myEarth = GameObject.FindGameObjectWithTag("Earth");
         p_myNumberOfHumans = 0;
+        started = false;
         p_myMax = p_myNumberOfHumansMax;
         p_myMaterial = GameObject.FindGameObjectWithTag("Earth").transform.GetChild(0).GetComponent<Renderer>().material;
     }
@@ -70,18 +71,13 @@ public class HumanManager : MonoBehaviour
                 p_myNumberOfHumans = 0;
             }
         }
-        // The first call only looks up the label and skips the text update; the label is refreshed
-        // from the next call onward.
+        // The label is looked up again once the scene that held it is gone.
         if (p_myText == null)
             p_myText = GameObject.FindGameObjectWithTag("Population").GetComponent<Text>();
+        if(p_myNumberOfHumans<2)
+            p_myText.text = "Population : " + p_myNumberOfHumans + " human";
         else
-        {
-            if(p_myNumberOfHumans<2)
-                p_myText.text = "Population : " + p_myNumberOfHumans + " human";
-            else
-                p_myText.text = "Population : " + p_myNumberOfHumans + " humans";
-
-        }
+            p_myText.text = "Population : " + p_myNumberOfHumans + " humans";
         // Darkness grows linearly with population, e.g. 50 humans with a max of 200 gives 0.25 of
         // the way from white to black.
         float ratio = (float)p_myNumberOfHumans / p_myMax;

@@ -2,17 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 
-/// <summary>
-/// HumanScript and BuildingScript map these values to child models in different orders.
-/// </summary>
-public enum role
-{
-    Cthulu,
-    Radio,
-    Scientist,
-    Nothing
-}
-
 public class HumanScript : MonoBehaviour 
 {
     [SerializeField]

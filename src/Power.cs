@@ -18,7 +18,7 @@ public abstract class Power : MonoBehaviour
 
     private bool p_myIsActive;
 
-    private bool p_myIsLoaded;
+    private bool p_myIsLoaded = true;
 
     public int getClickNumber()
     {
