@@ -18,10 +18,10 @@ using Object = UnityEngine.Object;
 public class SceneValues
 {
     public float timerBeforePlaying = 1, shipSpeed = 0.4f, shipDistance = 5.5f, shipHumans = 3;
-    public int numberOfHumansMax = 30, poolSize = 40;
+    public int numberOfHumansMax = 40, poolSize = 40;
     public float humanSpeed = 0.5f, humanForwardTime = 3, humanIdleTime = 2, humanDistance = 5.2f, humanRadius = 0.3f;
     public float chanceToCthulu = 1, chanceToRadio = 1, chanceToScientist = 1, chanceToNothing = 7;
-    public float spawnTimeMin = 3, spawnTimeMax = 6, buildingRadius = 0.5f;
+    public float spawnTimeMin = 4, spawnTimeMax = 8, buildingRadius = 0.5f;
     public float cthulhuSpeed = 1, cthulhuWalkTime = 3, cthulhuLifeTime = 10, cthulhuDistance = 5.4f, cthulhuRadius = 0.6f;
     public float gazLifeTime = 5, gazRadius = 1.2f;
     public float ufoSpeed = 3, ufoDistance = 6.5f, ufoWalkTime = 2, ufoWaitTime = 3, ufoLifeTime = 10, ufoRadius = 0.5f;

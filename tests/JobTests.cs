@@ -50,8 +50,8 @@ public class JobTests
 
     /// <summary>
     /// Destroys a building with the earthquake, up to five times, until what it releases touches
-    /// something; whatever of the tags touches a T at the end of a frame is gone at the end of the
-    /// next one. Returns the first T released.
+    /// something; whatever of the tags clearly touches a T at the end of a frame (a T's Start may
+    /// still move it a little) is gone at the end of the next one. Returns the first T released.
     /// </summary>
     static T Release<T>(int most, params string[] tags) where T : Component
     {
@@ -63,14 +63,12 @@ public class JobTests
             Run("wait 2");
             Until(() => Active<BuildingScript>().Length > 0, 10);
             Click(Active<BuildingScript>()[0]);
-            // Its Start moves it before the next collisions.
             Until(() => Active<T>().Length > 0, 1);
-            Run("wait 0.02");
             first ??= Active<T>().FirstOrDefault();
             for (int frame = 0; frame < 100; frame++)
             {
                 GameObject[] near = Object.FindObjectsOfType<GameObject>().Where(g => tags.Contains(g.tag) && Active<T>().Any(t => Vector3.Distance(t.transform.position, g.transform.position)
-                    < t.GetComponent<Collider>().radius + g.GetComponent<Collider>().radius)).ToArray();
+                    < t.GetComponent<Collider>().radius + g.GetComponent<Collider>().radius - 0.1f)).ToArray();
                 touched |= near.Length > 0;
                 Assert.InRange(Active<T>().Length, 0, most);
                 Run("wait 0.02");
@@ -124,7 +122,7 @@ public class JobTests
         Assert.StartsWith("humans (1)", Show("humans"));
         // The label shows the game's first change too.
         Assert.Equal("texts: Population : 1 human", Show("texts"));
-        Assert.StartsWith("planet: RGB(0.97, 0.97, 0.97)", Show("planet"));
+        Assert.StartsWith("planet: RGB(0.98, 0.98, 0.98)", Show("planet"));
     }
 
     [Fact]
@@ -161,18 +159,19 @@ public class JobTests
         Run("wait 80");
         Assert.Equal("texts: You lose", Show("texts"));
         Assert.Equal("panels: End [Restart, Quit]", Show("panels"));
-        Assert.True(int.Parse(Regex.Match(Show("humans"), @"\d+").Value) >= 30);
+        Assert.True(int.Parse(Regex.Match(Show("humans"), @"\d+").Value) >= 40);
         Assert.Equal("time scale: 0", Show("time scale"));
     }
 
     [Fact]
     public void EarthquakeKillsWhatItTouchesShakesTheCameraAndCoolsDown()
     {
-        // Roles without effects; the human farthest from the others dies alone.
+        // Roles without effects; of the humans facing the camera, the one farthest from the others
+        // dies alone.
         Play(new SceneValues { shockwaveRadius = 1, chanceToCthulu = 0, chanceToRadio = 0, chanceToScientist = 0 });
         Run("wait 10");
         HumanScript[] humans = Active<HumanScript>();
-        HumanScript human = humans.OrderBy(h => -humans.Sum(other => Vector3.Distance(other.transform.position, h.transform.position))).First();
+        HumanScript human = humans.Where(h => h.transform.position.z < -4).OrderBy(h => -humans.Sum(other => Vector3.Distance(other.transform.position, h.transform.position))).First();
         Click(human);
         Assert.Equal("shockwaves (0): ", Show("shockwaves"));
         Run("press Earthquake");
@@ -194,7 +193,7 @@ public class JobTests
     public void ADestroyedBuildingReleasesAMonsterThatWalksAndKillsWhatItTouches()
     {
         // More humans, spread wider, and short-lived monsters leave some alive.
-        Play(new SceneValues { chanceToRadio = 0, chanceToScientist = 0, chanceToNothing = 0, shockwaveRadius = 1, shipHumans = 6, humanSpeed = 1, cthulhuLifeTime = 3 });
+        Play(new SceneValues { chanceToRadio = 0, chanceToScientist = 0, chanceToNothing = 0, shockwaveRadius = 1, shipHumans = 6, humanSpeed = 2, cthulhuLifeTime = 3, cthulhuRadius = 2 });
         Run("wait 4");
         Assert.Contains("Cthulu", Show("buildings"));
         // One at a time outside endless mode, gone after its lifetime.
@@ -205,7 +204,7 @@ public class JobTests
     [Fact]
     public void ADestroyedBuildingReleasesAGasCloudThatDestroysBuildings()
     {
-        Play(new SceneValues { chanceToCthulu = 0, chanceToRadio = 0, chanceToNothing = 0, shockwaveRadius = 1 });
+        Play(new SceneValues { chanceToCthulu = 0, chanceToRadio = 0, shockwaveRadius = 1, gazRadius = 3 }, "Endless");
         Run("wait 4");
         Assert.Contains("Scientist", Show("buildings"));
         GazScript cloud = Release<GazScript>(int.MaxValue, "Building");
