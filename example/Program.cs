@@ -86,9 +86,11 @@ public static class Host
                 {
                     return "no button " + name + " is on screen\n";
                 }
-                // The click comes in a frame's Update, after the Start of what just loaded.
+                // The click comes in a frame's Update, after the Start of what just loaded; a scene
+                // that it loads starts in the frame after the one that loads it.
                 Application.RunFrame();
                 p_myButtons[button]();
+                Application.RunFrame();
                 Application.RunFrame();
                 break;
             case "click":

@@ -31,7 +31,7 @@ public class JobTests
     static void Click(Component target)
     {
         Vector3 point = Camera.main.WorldToScreenPoint(target.transform.position);
-        Run($"click {point.x} {point.y}");
+        Run(FormattableString.Invariant($"click {point.x} {point.y}"));
     }
 
     static T[] Active<T>() where T : Component => Object.FindObjectsOfType<T>().Where(c => c.tag != "Ship").ToArray();
@@ -257,7 +257,7 @@ public class JobTests
         Click(Active<HumanScript>()[0]);
         Run("wait 1");
         Run("press Restart");
-        Assert.StartsWith("panels: Menu", Show("panels"));
+        Assert.Equal("panels: Menu [Start, Endless, Credits, Quit]", Show("panels"));
         Run("press Start");
         Run("wait 3.5");
         Assert.Equal("texts: Population : 3 humans", Show("texts"));
