@@ -275,15 +275,17 @@ public class JobTests
         Run("wait 1");
         Assert.Empty(Active<HumanScript>());
         Assert.Equal("panels: InGame [Earthquake]", Show("panels"));
-        // The landed ship spawns humans, who raise buildings.
-        Run("wait 12");
-        Assert.NotEmpty(Active<HumanScript>());
+        Run("wait 6");
         Assert.Contains("Endless loop", Show("sounds"));
+        // The landed ship spawns humans, who raise buildings.
+        Assert.True(Until(() => Active<BuildingScript>().Length > 2, 30));
         // Monsters may be several.
         for (int attempt = 0; attempt < 10 && !Until(() => Active<CthulhuScript>().Length > 1, 2); attempt++)
         {
-            Until(() => Active<BuildingScript>().Length > 0, 10);
-            Click(Active<BuildingScript>()[0]);
+            if (Until(() => Active<BuildingScript>().Length > 0, 20))
+            {
+                Click(Active<BuildingScript>()[0]);
+            }
         }
         Assert.True(Active<CthulhuScript>().Length > 1);
     }
