@@ -144,7 +144,6 @@ public class JobTests
         Assert.True(returned);
         Assert.True(Active<HumanScript>().Length > 3);
         BuildingScript[] buildings = Active<BuildingScript>();
-        Assert.NotEmpty(buildings);
         // Each building shows the one model of its role.
         Assert.Matches(@"^buildings \(\d+\):( (Nothing|Radio|Cthulu|Scientist) \(\d+,\d+\))+$", Show("buildings"));
         // Of two overlapping buildings, the later one went back to the pool.
