@@ -120,7 +120,7 @@ public static class Host
         {
             Transform sun = Object.FindObjectsOfType<SunScript>()[0].transform;
             text.AppendLine("planet: " + earth.transform.GetChild(0).GetComponent<Renderer>().sharedMaterial.color + ", centre at " + At(earth.transform));
-            text.AppendLine($"scenery: planet turned {earth.transform.eulerAngles.y:F0}, sun turned {sun.eulerAngles.y:F0} and coloured {sun.GetChild(0).GetComponent<Renderer>().material.color}"
+            text.AppendLine($"scenery: planet turned {earth.transform.eulerAngles.y:F0}, sun turned {sun.eulerAngles.y:F0} and coloured {sun.GetChild(0).GetComponent<Renderer>().sharedMaterial.color}"
                 + $", background offset {Object.FindObjectsOfType<ParallaxEffect>()[0].GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_MainTex").x:F2}");
             List(text, "humans", Object.FindObjectsOfType<HumanScript>(), true);
             List(text, "buildings", Object.FindObjectsOfType<BuildingScript>().Where(b => b.tag == "Building"), true);
