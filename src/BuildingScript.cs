@@ -147,9 +147,9 @@ public class BuildingScript : MonoBehaviour
 
     void Spawn()
     {
-        GameObject tmp = PoolManager.Instantiation(p_myHumanPrefab.tag, transform.position, Quaternion.identity);
+        GameObject human = PoolManager.Instantiation(p_myHumanPrefab.tag, transform.position, Quaternion.identity);
         // Parenting to the earth makes the new human turn with the planet.
-        tmp.transform.parent = p_myEarth.transform;
+        human.transform.parent = p_myEarth.transform;
     }
 
     public void Death()
@@ -189,9 +189,9 @@ public class BuildingScript : MonoBehaviour
 
     void ScientistSpawn()
     {
-        GameObject tmp = Instantiate(p_myGaz, transform.position, Quaternion.identity) as GameObject;
-        tmp.transform.parent = p_myEarth.transform;
-        tmp.transform.LookAt(p_myEarth.transform.position);
+        GameObject gaz = Instantiate(p_myGaz, transform.position, Quaternion.identity);
+        gaz.transform.parent = p_myEarth.transform;
+        gaz.transform.LookAt(p_myEarth.transform.position);
     }
 
     void CthulhuSpawn()
@@ -199,17 +199,17 @@ public class BuildingScript : MonoBehaviour
         // Outside endless mode, only one monster may exist at a time.
         if (GameObject.FindGameObjectWithTag("Cthulhu") == null || HumanManager.getInfinity())
         {
-            GameObject tmp = Instantiate(p_myCthulhu, transform.position, Quaternion.identity) as GameObject;
-            tmp.transform.parent = p_myEarth.transform;
-            tmp.transform.LookAt(p_myEarth.transform.position);
+            GameObject cthulhu = Instantiate(p_myCthulhu, transform.position, Quaternion.identity);
+            cthulhu.transform.parent = p_myEarth.transform;
+            cthulhu.transform.LookAt(p_myEarth.transform.position);
         }
     }
     void UFOSpawn()
     {
-        GameObject tmp = Instantiate(p_myUFO, transform.position, Quaternion.identity) as GameObject;
+        GameObject ufo = Instantiate(p_myUFO, transform.position, Quaternion.identity);
         // The saucer is placed 20 units from the earth's centre along the building's facing, not
         // at the building.
-        tmp.transform.position = p_myEarth.transform.position + transform.forward * 20.0f;
+        ufo.transform.position = p_myEarth.transform.position + transform.forward * 20.0f;
     }
 
 
