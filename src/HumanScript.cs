@@ -165,8 +165,8 @@ public class HumanScript : MonoBehaviour
                 transform.position += transform.right * p_mySpeed * Time.deltaTime;
                 yield return new WaitForEndOfFrame();
             }
-            float tIde = RandomManager.getFloatRandom(p_myIdleTime);
-            yield return new WaitForSeconds(tIde);
+            float tIdle = RandomManager.getFloatRandom(p_myIdleTime);
+            yield return new WaitForSeconds(tIdle);
             GameObject newBuilding = PoolManager.Instantiation(p_myBuildingPrefab.tag, transform.position, Quaternion.identity);
             newBuilding.transform.LookAt(p_myEarth.transform.position);
             // Moves the building 0.2 units along the human's backward direction, that is, away
@@ -187,22 +187,22 @@ public class HumanScript : MonoBehaviour
 
     public void Death()
     {
-        GameObject tmpGO = GameObject.FindGameObjectWithTag("Sound").transform.GetChild(12).gameObject;
+        GameObject deathCries = GameObject.FindGameObjectWithTag("Sound").transform.GetChild(12).gameObject;
 
         // Tries up to eleven random death sounds to find one that is not already playing; if all
         // are busy, no sound plays.
-        int rnd = RandomManager.getIntRandom(0, tmpGO.transform.childCount);
-        AudioSource tmp = tmpGO.transform.GetChild(rnd).GetComponent<AudioSource>();
+        int rnd = RandomManager.getIntRandom(0, deathCries.transform.childCount);
+        AudioSource cry = deathCries.transform.GetChild(rnd).GetComponent<AudioSource>();
         int count = 0;
-        while (tmp.isPlaying && count < 10)
+        while (cry.isPlaying && count < 10)
         {
             count++;
-            rnd = RandomManager.getIntRandom(0, tmpGO.transform.childCount);
-            tmp = tmpGO.transform.GetChild(rnd).GetComponent<AudioSource>();
+            rnd = RandomManager.getIntRandom(0, deathCries.transform.childCount);
+            cry = deathCries.transform.GetChild(rnd).GetComponent<AudioSource>();
         }
-        if (!tmp.isPlaying)
+        if (!cry.isPlaying)
         {
-            tmp.Play();
+            cry.Play();
         }
         HumanManager.removeHuman();
         PoolManager.Death(gameObject);
