@@ -21,9 +21,7 @@ public class EarthquakeDestruction : MonoBehaviour
         // the radius. A zero speed or zero start scale never ends the loop.
         while(transform.localScale.x < p_myRadius)
         {
-            Vector3 _myScale = transform.localScale;
-            _myScale *= 1+ p_mySpeed * Time.deltaTime;
-            transform.localScale = _myScale;
+            transform.localScale *= 1+ p_mySpeed * Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
         Destroy(gameObject);
