@@ -97,8 +97,8 @@ public class UFOScript : MonoBehaviour
                 yield return new WaitForEndOfFrame();
             }
 
-            float timer2 = RandomManager.getFloatRandom(p_myWaitTime);
-            while(timer2>0)
+            float waitTime = RandomManager.getFloatRandom(p_myWaitTime);
+            while(waitTime>0)
             {
                 RaycastHit hit;
                 // While hovering, any human hit by the forward ray is marked as the UFO's target
@@ -111,7 +111,7 @@ public class UFOScript : MonoBehaviour
                     }
                 }
                 timer -= Time.deltaTime;
-                timer2 -= Time.deltaTime;
+                waitTime -= Time.deltaTime;
                 yield return new WaitForEndOfFrame();
             }
         }
